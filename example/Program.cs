@@ -24,13 +24,13 @@ public static class Program
 
         string line;
         while ((line = Console.ReadLine()) != null) {
-            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (line.Trim() == "reset") {
                 // The button's onClick in the scene calls GameManager.Reset.
                 Level.hud.GetComponent<GameManager>().Reset();
                 Play(0, 0, 0, 1);
-            } else if (w.Length == 4 && float.TryParse(w[0], out float h) && float.TryParse(w[1], out float j)
-                    && float.TryParse(w[2], out float f) && int.TryParse(w[3], out int n)) {
+            } else if (words.Length == 4 && float.TryParse(words[0], out float h) && float.TryParse(words[1], out float j)
+                    && float.TryParse(words[2], out float f) && int.TryParse(words[3], out int n)) {
                 Play(h, j, f, n);
             } else {
                 Console.WriteLine("type 'H J F N' to hold Horizontal, Jump and Fire1 for N frames, or 'reset'");
