@@ -47,6 +47,8 @@ public static class Program
         for (int i = 0; i < frames; i++) Engine.Frame();
     }
 
+    public static GameObject[] Projectiles() => Engine.objects.Where(o => o.tag == "Projectile" && o.activeInHierarchy).ToArray();
+
     static string V(float x, float y) => $"({x:0.00},{y:0.00})";
 
     static string Status() {
@@ -62,7 +64,7 @@ public static class Program
             + $" | bars {pc.moveImage.fillAmount:0.00} {pc.thrustImage.fillAmount:0.00} {pc.shootImage.fillAmount:0.00}"
             + $" | barrel {(pc.barrelLeft.activeSelf ? "left" : "right")}"
             + $" | thrusters{(pc.thrusterLeft.isPlaying ? " left" : "")}{(pc.thrusterRight.isPlaying ? " right" : "")}"
-            + $" | projectiles {Engine.objects.Count(o => o.tag == "Projectile" && o.activeInHierarchy)}"
+            + $" | projectiles {Projectiles().Length}"
             + (Level.enemy.activeInHierarchy ? $" | enemy {V(e.x, e.y)} eye {(ec.eyeL.activeSelf ? "left" : "right")}" : " | enemy gone")
             + $" | left {string.Join(" ", left)} | background {V(bg.x, bg.y)} | timeScale {Time.timeScale}";
     }

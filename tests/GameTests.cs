@@ -24,8 +24,6 @@ public class GameTests
         Program.Play(0, 0, 0, 1);
     }
 
-    static GameObject[] Projectiles() => Engine.objects.Where(o => o.tag == "Projectile" && o.activeInHierarchy).ToArray();
-
     [Fact]
     public void Drive() {
         Program.Play(1, 0, 0, 20);
@@ -68,21 +66,21 @@ public class GameTests
     [Fact]
     public void Shoot() {
         Program.Play(0, 0, 1, 1);
-        GameObject shot = Assert.Single(Projectiles());
+        GameObject shot = Assert.Single(Program.Projectiles());
         Assert.Equal(pc.barrelRight.transform.GetChild(0).position.x, shot.transform.position.x);
         Program.Play(0, 0, 1, 10);
-        Assert.Single(Projectiles());
+        Assert.Single(Program.Projectiles());
         Assert.Equal(15, shot.GetComponent<Rigidbody2D>().velocity.x, 3);
 
         Program.Play(-1, 0, 0, 1);
         Program.Play(-1, 0, 1, 2);
-        GameObject back = Projectiles().Last();
+        GameObject back = Program.Projectiles().Last();
         Assert.True(back.GetComponent<Rigidbody2D>().velocity.x < 0 && back.transform.position.x < 0);
 
         pc.shootMeter = 0;
         Program.Play(0, 0, 0, 1);
         Program.Play(0, 0, 1, 1);
-        Assert.Equal(2, Projectiles().Length);
+        Assert.Equal(2, Program.Projectiles().Length);
     }
 
     [Fact]
