@@ -12,18 +12,11 @@ namespace UnityEngine
         public static List<GameObject> objects = new List<GameObject>();
         public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string sceneName;
-        static string pendingScene;
-        static bool inFrame;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         public static void Load(string name) {
-            if (inFrame) {
-                pendingScene = name;
-                return;
-            }
             objects.Clear();
             touching.Clear();
-            pendingScene = null;
             sceneName = name;
             scenes[name]();
         }
@@ -31,7 +24,6 @@ namespace UnityEngine
         static List<T> Live<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         public static void Frame() {
-            inFrame = true;
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) {
                 if (!b.started) {
                     b.started = true;
@@ -40,7 +32,7 @@ namespace UnityEngine
             }
             float dt = Time.deltaTime;
             foreach (Rigidbody2D rb in Live<Rigidbody2D>()) {
-                rb.velocity += rb.force * (dt / rb.mass);
+                rb.velocity += rb.force * dt;
                 rb.force = default;
                 Vector3 p = rb.transform.position;
                 rb.transform.position = new Vector3(p.x + rb.velocity.x * dt, p.y + rb.velocity.y * dt, p.z);
@@ -49,8 +41,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) {
                 if (b.started) Send(b, "Update");
             }
-            inFrame = false;
-            if (pendingScene != null) Load(pendingScene);
         }
 
         // A contact is reported once, when two circles begin to overlap.
@@ -169,15 +159,12 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
         internal Vector2 force;
 
         public void AddForce(Vector2 f) => force += f;
     }
 
-    /// <summary>
-    /// A circle of radius around its GameObject's position.
-    /// </summary>
+    // A circle of radius around its GameObject's position.
     public class Collider2D : Component
     {
         public float radius = 0.5f;
