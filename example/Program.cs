@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Plays the level from typed lines at 60 frames a second, as README.md shows.
+/// Plays the level from typed lines, as README.md shows.
 /// </summary>
 public static class Program
 {
@@ -54,13 +54,13 @@ public static class Program
     static string Status() {
         var pc = Level.player.GetComponent<PlayerController>();
         var ec = Level.enemy.GetComponent<EnemyController>();
-        Vector3 p = Level.player.transform.position, e = Level.enemy.transform.position;
-        Vector2 v = Level.player.GetComponent<Rigidbody2D>().velocity;
+        Vector3 p = Level.player.transform.localPosition, e = Level.enemy.transform.localPosition;
+        var rb = Level.player.GetComponent<Rigidbody2D>();
         Vector2 bg = Level.background.GetComponent<MeshRenderer>().material.mainTextureOffset;
         var left = Level.pickups.Where(t => t.gameObject.activeInHierarchy).Select(t => t.result.ToString()).ToList();
         if (Level.gate.activeInHierarchy) left.Add("Gate");
         return $"time {Level.hud.GetComponent<GameManager>().timerText.text}"
-            + (Level.player.activeInHierarchy ? $" | player {V(p.x, p.y)} v {V(v.x, v.y)}" : " | player gone")
+            + (Level.player.activeInHierarchy ? $" | player {V(p.x, p.y)} v {V(rb.velocity.x, rb.velocity.y)}" : " | player gone")
             + $" | bars {pc.moveImage.fillAmount:0.00} {pc.thrustImage.fillAmount:0.00} {pc.shootImage.fillAmount:0.00}"
             + $" | barrel {(pc.barrelLeft.activeSelf ? "left" : "right")}"
             + $" | thrusters{(pc.thrusterLeft.isPlaying ? " left" : "")}{(pc.thrusterRight.isPlaying ? " right" : "")}"

@@ -18,6 +18,6 @@ public class BackgroundParallax : MonoBehaviour
     void Update() {
         // Offset grows with player velocity; e.g. velocity (10,0), speed 0.02, delta 0.016 shifts
         // the texture by 0.0032 per frame.
-        bg.mainTextureOffset += player.velocity * speed * Time.deltaTime;
+        if (player != null) bg.mainTextureOffset += player.velocity * speed * Time.deltaTime;
     }
 }

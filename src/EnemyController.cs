@@ -38,7 +38,7 @@ public class EnemyController : MonoBehaviour
     // Update is called once per frame
     void Update() {
         // 36 is 6 squared, so the chase radius is 6 units without a square root.
-        if((player.position - transform.position).sqrMagnitude <= 36f) {
+        if(player != null && (player.position - transform.position).sqrMagnitude <= 36f) {
             rb.AddForce((new Vector2(player.position.x - transform.position.x, 0)).normalized * walkSpeed);
         } else {
             // Patrol keeps pushing in the current facing; facing flips only when actual movement

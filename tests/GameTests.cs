@@ -128,7 +128,7 @@ public class GameTests
             high = Math.Max(high, enemy.position.x);
             fastest = Math.Max(fastest, Level.enemy.GetComponent<Rigidbody2D>().velocity.magnitude);
         }
-        // Pulled back each time it passes walkRange, so it swings about its start.
+        // Pulled back past walkRange, so it swings about its start.
         Assert.True(low < 26 && low > 14 && high > 34 && high < 46 && fastest <= 10.2f);
         Assert.NotEqual(0, Level.enemy.GetComponent<EnemyController>().wheelL.transform.eulerAngles.z);
     }

@@ -75,8 +75,16 @@ namespace UnityEngine
             b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
     }
 
+    public class MissingReferenceException : Exception { }
+
+#pragma warning disable 660, 661
     public class Object
     {
+        // A destroyed object equals null, as in Unity.
+        public static bool operator ==(Object a, Object b) => ReferenceEquals(Alive(a), Alive(b));
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        static Object Alive(Object o) => o is Component c && c.gameObject.destroyed ? null : o;
+
         // Destroy(null) does nothing, as a DELETE pickup whose target is gone relies on.
         public static void Destroy(GameObject obj) {
             if (obj != null) obj.destroyed = true;
@@ -115,7 +123,7 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => activeSelf = value;
 
@@ -140,8 +148,8 @@ namespace UnityEngine
         List<Transform> children = new List<Transform>();
 
         public Vector3 position {
-            get => parent == null ? localPosition : parent.position + localPosition;
-            set => localPosition = parent == null ? value : value - parent.position;
+            get => gameObject.destroyed ? throw new MissingReferenceException() : parent is null ? localPosition : parent.position + localPosition;
+            set => localPosition = parent is null ? value : value - parent.position;
         }
 
         public void SetParent(Transform p) {
@@ -158,7 +166,8 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
+        Vector2 v;
+        public Vector2 velocity { get => gameObject.destroyed ? throw new MissingReferenceException() : v; set => v = value; }
         internal Vector2 force;
 
         public void AddForce(Vector2 f) => force += f;
