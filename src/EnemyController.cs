@@ -53,7 +53,7 @@ public class EnemyController : MonoBehaviour
 
         // Clamped after forces so speed never stays above maxSpeed at the start of the next frame.
         if (rb.velocity.magnitude > maxSpeed) {
-            rb.velocity = rb.velocity.normalized * maxSpeed; ;
+            rb.velocity = rb.velocity.normalized * maxSpeed;
         }
 
         // Facing and wheel spin use real displacement, not applied force.

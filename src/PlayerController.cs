@@ -69,7 +69,7 @@ public class PlayerController : MonoBehaviour {
             rb.AddForce(new Vector2(moveMeter > 0 ? horizontal : 0, flying ? jumpPower : 0) * speed * Time.deltaTime);
         }
         if (rb.velocity.magnitude > maxSpeed) {
-            rb.velocity = rb.velocity.normalized * maxSpeed; ;
+            rb.velocity = rb.velocity.normalized * maxSpeed;
         }
 
         if (rb.velocity.x != 0) {
